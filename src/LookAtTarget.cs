@@ -1,0 +1,27 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ShipComponent))]
+public class LookAtTarget : MonoBehaviour
+{
+	private ShipComponent sc;
+	public Vector3 defaultRotation = Vector3.zero;
+
+	void Awake()
+	{
+		// The starting x and z angles are kept so the turret only turns around the vertical axis.
+		defaultRotation = transform.eulerAngles;
+		sc = GetComponent<ShipComponent>();
+
+
+	}
+	void FixedUpdate()
+	{
+		if (sc.getTarget() != null)
+		{
+			Vector3 direction = sc.getTarget().position - transform.position;
+			Vector3 rotation = new Vector3(defaultRotation.x, Quaternion.LookRotation(direction).eulerAngles.y, defaultRotation.z);
+			// Slerp on Euler angles can take the long way round when the yaw wraps past 0/360.
+			transform.eulerAngles = Vector3.Slerp(transform.eulerAngles, rotation, Time.deltaTime * sc.rotationSpeed);
+		}
+	}
+}
