@@ -138,6 +138,7 @@ public static class Player
         else
         {
             s.Append(" at " + t.position);
+            if (t.eulerAngles != Vector3.zero) s.Append(" rot " + t.eulerAngles);
             var screen = Camera.main?.WorldToScreenPoint(t.position);
             if (screen?.z > 0) s.Append($" screen ({screen.Value.x:F0}, {screen.Value.y:F0})");
         }

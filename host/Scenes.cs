@@ -67,7 +67,7 @@ public static class Scenes
 
         var command = Ship("COMMAND_SHIP", true, false, 1000, 100, Part.PLASMA_TURRET, Part.LASER_TURRET);
         var cruiser = Ship("CRUISER", false, false, 800, 60, Part.MISSLE_TURRET, Part.LASER_TURRET, Part.PLASMA_TURRET);
-        var hunter = Ship("HUNTER", false, true, 200, 100, Part.PLASMA_TURRET);
+        var hunter = Ship("HUNTER", false, true, 300, 100, Part.PLASMA_TURRET);
         var types = Make("ShipTypes").AddComponent<ShipTypes>();
         types.ship_types = new[]
         {

@@ -180,15 +180,15 @@ public class CameraController : MonoBehaviour
           ShipController[] list = new ShipController[GUIController.current.selected_ships.Count];
           GUIController.current.selected_ships.CopyTo(list);
           foreach(ShipController sc in list){
-            // A box select keeps only TEAM2 ships inside the box and drops everything else.
-            if( !selectionBox.Contains(cam.WorldToViewportPoint(sc.transform.position)) || sc.team_membership != ShipController.TEAM.TEAM2){
+            // A box select keeps only the player's TEAM1 ships inside the box and drops everything else.
+            if( !selectionBox.Contains(cam.WorldToViewportPoint(sc.transform.position)) || sc.team_membership != ShipController.TEAM.TEAM1){
               GUIController.current.removeShipFromSelection(sc);
             }
           }
 
           foreach(ShipController sc in FindObjectsOfType<ShipController>()){
             // The isSelected check avoids adding a ship twice.
-            if( selectionBox.Contains(cam.WorldToViewportPoint(sc.transform.position)) && sc.team_membership == ShipController.TEAM.TEAM2 && !sc.isSelected){
+            if( selectionBox.Contains(cam.WorldToViewportPoint(sc.transform.position)) && sc.team_membership == ShipController.TEAM.TEAM1 && !sc.isSelected){
               GUIController.current.addShipToSelection(sc);
             }
           }
@@ -235,8 +235,8 @@ public class CameraController : MonoBehaviour
               {
                   //could be an enemy?
                   ShipController other = hit.transform.GetComponent<ShipController>();
-                  // Only ships not on TEAM2 can be attack targets.
-                  if (other != null && other.team_membership != ShipController.TEAM.TEAM2)
+                  // Only ships not on the player's TEAM1 can be attack targets.
+                  if (other != null && other.team_membership != ShipController.TEAM.TEAM1)
                   {
                        GUIController.current.AttackWithSelection(other);
                   }

@@ -8,9 +8,9 @@ public class HealthBar : MonoBehaviour {
 
     public Color above40Percent = Color.green;
     /// <summary>
-    /// Color takes channels from 0 to 1, so these values clamp rather than give an orange.
+    /// Orange: 255, 161, 0 on Color's 0 to 1 scale.
     /// </summary>
-    public Color below40Percent = new Color(255, 161, 0);
+    public Color below40Percent = new Color(255 / 255f, 161 / 255f, 0);
     public Color below15Percent = Color.red;
 
     RectTransform rect_trans;

@@ -16,8 +16,8 @@ public class SelectionItem : MonoBehaviour
     {
         this.type = type;
 
-        // Option buttons are hidden when the single selected ship is not on TEAM2.
-        if(GUIController.current.selected_ships.Count == 1 && GUIController.current.selected_ships[0].team_membership != ShipController.TEAM.TEAM2){
+        // Option buttons are hidden when the single selected ship is not on the player's TEAM1.
+        if(GUIController.current.selected_ships.Count == 1 && GUIController.current.selected_ships[0].team_membership != ShipController.TEAM.TEAM1){
             transform.Find("Button").gameObject.SetActive(false);
         }
         setImageAndAmount(type.unitIcon, count);
