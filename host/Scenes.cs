@@ -186,7 +186,9 @@ public static class Scenes
     static ShipComponentDefinition Weapon(Part type, float hull, float shields, bool homing)
     {
         var shot = Make(type + "_SHOT");
-        shot.AddComponent<Projectile>().followTarget = homing;
+        var projectile = shot.AddComponent<Projectile>();
+        projectile.followTarget = homing;
+        projectile.rotation_speed = 5;
         shot.AddComponent<BoxCollider>();
         return new ShipComponentDefinition
         {
