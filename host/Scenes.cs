@@ -217,7 +217,9 @@ public static class Scenes
         for (int i = 0; i < parts.Length; i++)
         {
             var part = Make(parts[i].ToString(), root.transform, 0, 2, 4 - 4 * i);
-            part.AddComponent<ShipComponent>().type = parts[i];
+            var component = part.AddComponent<ShipComponent>();
+            component.type = parts[i];
+            component.rotationSpeed = 5;
             part.AddComponent<LookAtTarget>();
             if (parts[i] == Part.LASER_TURRET) part.AddComponent<LaserTurretScript>();
         }
