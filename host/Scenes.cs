@@ -28,7 +28,7 @@ public static class Scenes
         var menus = Make("Menus");
         var main = Make("MainMenu", menus.transform, 0, 0, 10);
         var mainMount = Make("Mount", main.transform).transform;
-        var options = Make("OptionsMenu", menus.transform, 100, 0, 10);
+        var options = Make("OptionsMenu", menus.transform, 110, 0, 0);
         var optionsMount = Make("Mount", options.transform, 100, 0, 0).transform;
         optionsMount.eulerAngles = new Vector3(0, 90, 0);
 
@@ -39,7 +39,7 @@ public static class Scenes
         mover.menuParent = menus.transform;
         mover.moveSpeed = mover.rotateSpeed = 5;
         UIButton("Button", main.transform, 0, 0, 10).onClick.AddPersistentListener(mover, "setMount", optionsMount);
-        UIButton("Button", options.transform, 100, 0, 10).onClick.AddPersistentListener(mover, "setMount", mainMount);
+        UIButton("Button", options.transform, 110, 0, 0).onClick.AddPersistentListener(mover, "setMount", mainMount);
 
         var canvas = Canvas();
         var toggle = UIButton("Toggle", canvas.transform, 100, 1000);
