@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static int frame;
         static bool loading;
         static GameObject mouseOver;
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), (MethodInfo method, bool takesArg)> methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
 
         /// <summary>Scene objects that are active, prefabs left out.</summary>
         internal static List<GameObject> Live() => objects.Where(g => !g.prefab && g.activeInHierarchy).ToList();
@@ -38,15 +38,16 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour b, string name, object arg = null)
         {
             var type = b.GetType();
-            if (!methods.TryGetValue((type, name), out var m))
+            if (!methods.TryGetValue((type, name), out var found))
             {
+                MethodInfo m = null;
                 for (var t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                         .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-                methods[(type, name)] = m;
+                methods[(type, name)] = found = (m, m?.GetParameters().Length == 1);
             }
-            if (m == null) return;
-            try { m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
+            if (found.method == null) return;
+            try { found.method.Invoke(b, found.takesArg ? new[] { arg } : null); }
             catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
         }
 
@@ -59,7 +60,7 @@ namespace UnityEngine
             foreach (var child in g.transform.children.ToList()) Awaken(child.gameObject);
         }
 
-        static List<MonoBehaviour> Scripts() => Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        static MonoBehaviour[] Scripts() => Object.FindObjectsOfType<MonoBehaviour>();
         static bool Runs(MonoBehaviour b) => b.enabled && !b.destroyed && b.gameObject.activeInHierarchy;
 
         static void RunStarts()
@@ -84,7 +85,7 @@ namespace UnityEngine
             Send("Update");
             foreach (var co in coroutines.ToList())
                 if (co.frame != frame && (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy || !co.routine.MoveNext())) coroutines.Remove(co);
-            foreach (var a in Live().SelectMany(g => g.components.OfType<Animator>()).ToList()) if (a.enabled) a.Tick();
+            foreach (var a in Object.FindObjectsOfType<Animator>()) if (a.enabled) a.Tick();
             GUI.drawnTexture = null;
             Send("OnGUI");
             while (pendingDestroy.Count > 0)

@@ -2,7 +2,6 @@
 // with world axis-aligned boxes.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -49,14 +48,12 @@ namespace UnityEngine
 
         internal static void Reset() { ignoredLayers.Clear(); ignoredPairs.Clear(); contacts.Clear(); }
 
-        static List<BoxCollider> Colliders() => Engine.Live().SelectMany(g => g.components.OfType<BoxCollider>()).ToList();
-
         /// <summary>Moves the rigidbodies, then sends OnCollisionEnter for each pair that starts to overlap.</summary>
         internal static void Step()
         {
-            foreach (var rb in Engine.Live().SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
                 rb.transform.position += rb.velocity * Time.fixedDeltaTime;
-            var cols = Colliders();
+            var cols = Object.FindObjectsOfType<BoxCollider>();
             var now = new HashSet<(int, int)>();
             var hits = new List<(BoxCollider, BoxCollider)>();
             foreach (var a in cols)
@@ -86,7 +83,7 @@ namespace UnityEngine
         {
             hitInfo = default;
             bool found = false;
-            foreach (var c in Colliders())
+            foreach (var c in Object.FindObjectsOfType<BoxCollider>())
             {
                 Vector3 min = c.min, max = min + c.size;
                 float near = 0, far = maxDistance;
