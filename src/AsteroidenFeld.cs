@@ -10,13 +10,12 @@ public class AsteroidenFeld : MonoBehaviour {
     // Start is called before the first frame update
     void Start()
     {
-        // The upper bound is evaluated again on every pass, so the count varies;
-        // max_asteroid_amount itself is never reached.
-        for (int i = 0; i < Random.Range(min_asteroid_amount, max_asteroid_amount); i++) {
+        // The amount is drawn once; max_asteroid_amount itself is never reached.
+        int amount = Random.Range(min_asteroid_amount, max_asteroid_amount);
+        for (int i = 0; i < amount; i++) {
             float rangeOfAstroid = Random.Range(5, range);
-            // Dividing degrees by 2π does not give radians; the result is 0 to about 57.1 and is
-            // used as the angle in radians below.
-            float angle = (float)Random.Range(0, 360) / (2 * Mathf.PI);
+            // A whole degree from 0 to 359, in radians.
+            float angle = (float)Random.Range(0, 360) * Mathf.Deg2Rad;
 
             float x = rangeOfAstroid * Mathf.Cos(angle);
             float z = rangeOfAstroid * Mathf.Sin(angle);

@@ -118,10 +118,10 @@ public class CameraController : MonoBehaviour
 
       // Tilt is recomputed only when something moved, leaving a still camera's angle untouched.
       if(position != Vector3.zero || cam_angle != org_cam_angle ){
-          // Below StartPanning - ZoomMin the tilt blends linearly from minPanning at ZoomMin up
-          // towards maxPanning. With the defaults (250, 80, 50..80), height 125 gives 45% and a
-          // tilt of 50 + 0.3 * 45 = 63.5.
-          if( transform.position.y < StartPanning - ZoomMin){
+          // Below StartPanning the tilt blends linearly from minPanning at ZoomMin up to maxPanning
+          // at StartPanning. With the defaults (250, 80, 50..80), height 165 gives 50% and a tilt
+          // of 50 + 0.3 * 50 = 65.
+          if( transform.position.y < StartPanning){
               float percentage = ((transform.position.y - ZoomMin) * 100.0f) / ((float)StartPanning - ZoomMin);
               float span = ((float)maxPanning - (float)minPanning) / 100.0f * percentage;
               cam_angle.x = minPanning + span;

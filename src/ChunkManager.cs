@@ -124,9 +124,9 @@ public class ChunkManager : MonoBehaviour
 			if(timePassed >= 1 && !Functions.isDestroyed(orientingObject))
             {
 				timePassed = 0;
-				// The int cast truncates toward zero before dividing, so positions from -24 to 24
-				// all map to chunk 0 on that axis.
-				var chunkPos = new Vector2((int)orientingObject.transform.position.x / chunkSize, (int)orientingObject.transform.position.z / chunkSize);
+				// A chunk reaches from its position chunkSize along x and z, so positions from 0 to
+				// just under 25 map to chunk 0 on that axis and -25 to just under 0 to chunk -1.
+				var chunkPos = new Vector2(Mathf.FloorToInt(orientingObject.transform.position.x / chunkSize), Mathf.FloorToInt(orientingObject.transform.position.z / chunkSize));
 				deleteChunksOutOfRange(chunkPos, sichtweite + 2);
 				generateMissingChunksInRange(chunkPos, sichtweite);
             }

@@ -124,8 +124,8 @@ public class GUIController : MonoBehaviour {
     }
 
     public void removeShipDisplayIfIsShipController(ShipController sc) {
-        // Throws if no ship is on display, since display is null after removeShipDisplay.
-        if (display.Equals(sc)) {
+        // display is null after removeShipDisplay, when no ship is on display.
+        if (display != null && display.Equals(sc)) {
             removeShipDisplay();
         }
     }

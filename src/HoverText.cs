@@ -41,9 +41,10 @@ public class HoverText : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
         }
         hoverText.GetComponentInChildren<Text>().text = info;
 
-        //Do Clamping checks on to see if its out of bounds
-        if(hoverText.position.x + hoverText.sizeDelta.x/2.0f > Screen.width){
-            hoverText.position = new Vector3(Screen.width - hoverText.sizeDelta.x/2.0f , hoverText.position.y,hoverText.position.z);
+        //Do Clamping checks on to see if its out of bounds; the size is in canvas units, scaled to pixels
+        float halfWidth = hoverText.sizeDelta.x/2.0f * Screen.width / CanvasWidth;
+        if(hoverText.position.x + halfWidth > Screen.width){
+            hoverText.position = new Vector3(Screen.width - halfWidth , hoverText.position.y,hoverText.position.z);
         }
 
 

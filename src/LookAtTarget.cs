@@ -20,8 +20,8 @@ public class LookAtTarget : MonoBehaviour
 		{
 			Vector3 direction = sc.getTarget().position - transform.position;
 			Vector3 rotation = new Vector3(defaultRotation.x, Quaternion.LookRotation(direction).eulerAngles.y, defaultRotation.z);
-			// Slerp on Euler angles can take the long way round when the yaw wraps past 0/360.
-			transform.eulerAngles = Vector3.Slerp(transform.eulerAngles, rotation, Time.deltaTime * sc.rotationSpeed);
+			// Slerp on rotations takes the short way round, also when the yaw wraps past 0/360.
+			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(rotation), Time.deltaTime * sc.rotationSpeed);
 		}
 	}
 }

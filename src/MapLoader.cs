@@ -36,6 +36,11 @@ public class MapLoader : MonoBehaviour {
             Physics.IgnoreLayerCollision(25, 29);
             Physics.IgnoreLayerCollision(26, 30);
             Physics.IgnoreLayerCollision(27, 31);
+        } else {
+            Physics.IgnoreLayerCollision(24, 28, false);
+            Physics.IgnoreLayerCollision(25, 29, false);
+            Physics.IgnoreLayerCollision(26, 30, false);
+            Physics.IgnoreLayerCollision(27, 31, false);
         }
         
 

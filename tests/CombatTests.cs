@@ -99,6 +99,8 @@ public class CombatTests
         ship.DoDamage(null, 10, 0, true);
         Assert.Equal(980, ship.health);
 
+        Play.Run("mouse 960 100", "frames 1");
+        GUIController.current.removeShipDisplayIfIsShipController(ship);
         ship.DoDamage(null, 980, 0, true);
         Player.Frames(1);
         Assert.True(ship == null);
@@ -168,6 +170,8 @@ public class CombatTests
         enemy.DoDamage(ship, 1, 1, false);
         Assert.Equal(AI.State.ATTACKED, ai.AIState);
         Assert.Same(ship.transform.Find("Hull"), enemy.components[0].getTarget());
+        Player.Frames(1);
+        Assert.InRange(enemy.components[0].transform.eulerAngles.y, 240, 359);
         enemy.DoDamage(Play.Spawn(1, new Vector3(-40, 0, 0)), 1, 1, false);
         Assert.Equal(2, enemy.attackers.Count);
         Assert.Same(ship.transform.Find("Hull"), enemy.components[0].getTarget());

@@ -34,7 +34,9 @@ public class MapTests
         Assert.Equal(SaveGame.current.fleetColor, ship.transform.Find("Hull").GetComponent<MeshRenderer>().sharedMaterials[1].color);
         Assert.Equal(Color.white, Play.Enemy.transform.Find("Hull").GetComponent<MeshRenderer>().sharedMaterials[1].color);
 
-        Play.Load("map", 2);
+        SaveGame.current.allowFriendlyFire = true;
+        SceneManager.LoadScene("map");
+        Player.Frames(2);
         Assert.False(Physics.GetIgnoreLayerCollision(24, 28));
     }
 
@@ -81,6 +83,9 @@ public class MapTests
         Play.Run("scroll 0.1");
         Assert.Equal(80, rig.position.y);
         Assert.Equal(50, camera.localEulerAngles.x, 2);
+        Play.Run("scroll -0.1625");
+        Assert.Equal(210, rig.position.y, 2);
+        Assert.Equal(50 + 30 * 130 / 170f, camera.localEulerAngles.x, 2);
         Play.Run("scroll -1", "scroll -1");
         Assert.Equal(1000, rig.position.y);
         Assert.Equal(80, camera.localEulerAngles.x, 2);

@@ -146,6 +146,7 @@ namespace UnityEngine
         public static float Abs(float f) => MathF.Abs(f);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
+        public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
     }
 

@@ -42,7 +42,11 @@ namespace UnityEngine
 
         static (int, int) Key(int a, int b) => a < b ? (a, b) : (b, a);
 
-        public static void IgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Add(Key(layer1, layer2));
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) ignoredLayers.Add(Key(layer1, layer2));
+            else ignoredLayers.Remove(Key(layer1, layer2));
+        }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains(Key(layer1, layer2));
         public static void IgnoreCollision(Collider collider1, Collider collider2) => ignoredPairs.Add(Key(collider1.id, collider2.id));
 
