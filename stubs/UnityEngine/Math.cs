@@ -45,23 +45,10 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector3 v && this == v;
         public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode();
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
         public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-
-        /// <summary>Turns the direction and interpolates the length; parallel or zero vectors lerp.</summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < 1e-5f || mb < 1e-5f) return Lerp(a, b, t);
-            float angle = MathF.Acos(Math.Clamp(Dot(a / ma, b / mb), -1f, 1f));
-            if (MathF.Sin(angle) < 1e-5f) return Lerp(a, b, t);
-            Vector3 dir = (a / ma * MathF.Sin((1 - t) * angle) + b / mb * MathF.Sin(t * angle)) / MathF.Sin(angle);
-            return dir * (ma + (mb - ma) * t);
-        }
 
         internal SN.Vector3 Num => new SN.Vector3(x, y, z);
         internal static Vector3 From(SN.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
@@ -139,7 +126,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = MathF.PI, Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
+        public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
         public static float Cos(float f) => MathF.Cos(f);
         public static float Sin(float f) => MathF.Sin(f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
