@@ -15,7 +15,7 @@ public class AsteroidenFeld : MonoBehaviour {
         for (int i = 0; i < amount; i++) {
             float rangeOfAstroid = Random.Range(5, range);
             // A whole degree from 0 to 359, in radians.
-            float angle = (float)Random.Range(0, 360) * Mathf.Deg2Rad;
+            float angle = Random.Range(0, 360) * Mathf.Deg2Rad;
 
             float x = rangeOfAstroid * Mathf.Cos(angle);
             float z = rangeOfAstroid * Mathf.Sin(angle);

@@ -7,7 +7,7 @@ public class AutoRotate : MonoBehaviour {
 
     private void Start() {
 		if (startWithRandomRotation)
-			transform.Rotate(0f, (float) UnityEngine.Random.Range(0, 360), 0f);
+			transform.Rotate(0f, UnityEngine.Random.Range(0, 360), 0f);
     }
 
     /// <summary>

@@ -122,8 +122,8 @@ public class CameraController : MonoBehaviour
           // at StartPanning. With the defaults (250, 80, 50..80), height 165 gives 50% and a tilt
           // of 50 + 0.3 * 50 = 65.
           if( transform.position.y < StartPanning){
-              float percentage = ((transform.position.y - ZoomMin) * 100.0f) / ((float)StartPanning - ZoomMin);
-              float span = ((float)maxPanning - (float)minPanning) / 100.0f * percentage;
+              float percentage = ((transform.position.y - ZoomMin) * 100.0f) / (StartPanning - ZoomMin);
+              float span = (maxPanning - minPanning) / 100.0f * percentage;
               cam_angle.x = minPanning + span;
               
 
