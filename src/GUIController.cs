@@ -337,7 +337,7 @@ public class GUIController : MonoBehaviour {
             Vector2 middle = Vector2.Lerp(min, max, 0.5f);
 
             // Above 50 ships a single marker at the click point replaces one marker per ship.
-            bool inserting_marker = selected_ships.Count <= 50 ? true : false;
+            bool inserting_marker = selected_ships.Count <= 50;
 
             if (!inserting_marker) {
                 insertNewPosMarker(new Vector2(towards.x, towards.z));
@@ -401,10 +401,10 @@ public class GUIController : MonoBehaviour {
     }
 
     private void insertNewPosMarker(Vector2 vec) {
-        GameObject item = Instantiate(navMarkerPrefab, new Vector3(vec.x, 0, vec.y), navMarkerPrefab.transform.rotation, MarkerParent);
+        Instantiate(navMarkerPrefab, new Vector3(vec.x, 0, vec.y), navMarkerPrefab.transform.rotation, MarkerParent);
     }
 
     private void insertAttackMarker(Vector2 vec) {
-        GameObject item = Instantiate(attackMarkerPrefab, new Vector3(vec.x, 0, vec.y), attackMarkerPrefab.transform.rotation, MarkerParent);
+        Instantiate(attackMarkerPrefab, new Vector3(vec.x, 0, vec.y), attackMarkerPrefab.transform.rotation, MarkerParent);
     }
 }

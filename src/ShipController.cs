@@ -285,7 +285,7 @@ public class ShipController : MonoBehaviour
 				var s = Instantiate(ShipTypes.current.explosionPrefab, transform.Find("Hull").position, transform.rotation);
 				s.transform.localScale = new Vector3(scale, scale, scale);
 				GUIController.current.removeShipFromSelection(this);
-				GUIController.current.removeShipDisplayIfIsShipController(this);;
+				GUIController.current.removeShipDisplayIfIsShipController(this);
 			}
 			catch
             {
