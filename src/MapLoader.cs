@@ -47,7 +47,7 @@ public class MapLoader : MonoBehaviour {
         if (SaveGame.current.isNewGame) {
             //create ships for a new game
             ShipController command_ship = Instantiate(ShipTypes.current.ship_types[SaveGame.current.command_ship_index].shipPrefab, GameObject.Find("Ships").transform).GetComponent<ShipController>();
-            command_ship.transform.position = new Vector3(0, 0f, 0f);
+            command_ship.transform.position = Vector3.zero;
             command_ship.team_membership = ShipController.TEAM.TEAM1;
 
             command_ship.gameObject.AddComponent<CommandShipController>();
