@@ -66,9 +66,9 @@ public class HealthBar : MonoBehaviour {
         }
     }
 
-    public void setHealthDisplay(float min, float max) {
+    public void setHealthDisplay(float current, float max) {
         // With max 0 this divides by zero; NaN passes both clamps in setFillAmount unchanged.
-        setHealthDisplay(100 * min / max);
+        setHealthDisplay(100 * current / max);
     }
 
     public void setHealthDisplay(float percent) {
@@ -83,8 +83,8 @@ public class HealthBar : MonoBehaviour {
         }
     }
 
-    public void setShieldDisplay(float min, float max) {
-        setShieldDisplay(100 * min / max);
+    public void setShieldDisplay(float current, float max) {
+        setShieldDisplay(100 * current / max);
     }
 
     public void setShieldDisplay(float percent) {
@@ -92,8 +92,8 @@ public class HealthBar : MonoBehaviour {
     }
 
 
-    public void setEnergyDisplay(float min, float max) {
-        setEnergyDisplay(100 * min / max);
+    public void setEnergyDisplay(float current, float max) {
+        setEnergyDisplay(100 * current / max);
     }
 
     public void setEnergyDisplay(float percent) {
