@@ -30,18 +30,11 @@ public class MapLoader : MonoBehaviour {
         Physics.IgnoreLayerCollision(25, 27);
         Physics.IgnoreLayerCollision(26, 27);
 
-        //if I don't allow friendly fire
-        if (!SaveGame.current.allowFriendlyFire) {
-            Physics.IgnoreLayerCollision(24, 28);
-            Physics.IgnoreLayerCollision(25, 29);
-            Physics.IgnoreLayerCollision(26, 30);
-            Physics.IgnoreLayerCollision(27, 31);
-        } else {
-            Physics.IgnoreLayerCollision(24, 28, false);
-            Physics.IgnoreLayerCollision(25, 29, false);
-            Physics.IgnoreLayerCollision(26, 30, false);
-            Physics.IgnoreLayerCollision(27, 31, false);
-        }
+        //projectiles ignore their own team's ships unless I allow friendly fire
+        Physics.IgnoreLayerCollision(24, 28, !SaveGame.current.allowFriendlyFire);
+        Physics.IgnoreLayerCollision(25, 29, !SaveGame.current.allowFriendlyFire);
+        Physics.IgnoreLayerCollision(26, 30, !SaveGame.current.allowFriendlyFire);
+        Physics.IgnoreLayerCollision(27, 31, !SaveGame.current.allowFriendlyFire);
         
 
         if (SaveGame.current.isNewGame) {
